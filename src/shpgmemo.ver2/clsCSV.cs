@@ -1,0 +1,293 @@
+using System;
+using System.IO;
+using System.Text;
+
+namespace shpgmemo
+{
+    public class clsCSV
+    {
+        //項目数
+        private const int CLM_NUM = 9;
+
+        //読み込み用変数
+        private int p_id;
+        private string p_goods;
+        private int p_price;
+        private int p_num;
+        private string p_unit;
+        private string p_memo;
+        private object p_price2;
+        private object p_buyDate;
+
+        //ストリームリーダ
+        StreamReader sRead;
+
+        //ストリームライタ
+        StreamWriter sWrite;
+
+        //作業用変数
+        private string p_fpath = "";
+        private string p_fdir = "";
+        private string p_estr = "";
+
+
+        public clsCSV()
+        {
+        }
+        /// <summary>
+        /// 開き(読み)
+        /// </summary>
+        /// <param name="fpath"></param>
+        /// <returns></returns>
+        public bool OpenR(string fpath)
+        {
+            bool brc = true;
+            try
+            {
+                sRead = new StreamReader(fpath, Encoding.GetEncoding("Shift-JIS"));
+                p_fpath = fpath;
+                p_fdir = Path.GetDirectoryName(p_fpath);
+
+            }
+            catch (Exception p)
+            {
+                p_estr = p.ToString();
+                brc = false;
+            }
+            return brc;
+        }
+
+        /// <summary>
+        /// 安全な数値変換(数値化できない場合は0)
+        /// </summary>
+        /// <param name="s">数値化する文字列</param>
+        /// <returns></returns>
+        private int ToInt(string s)
+        {
+            try
+            {
+                return Int32.Parse(s);
+            }
+            catch (Exception)
+            {
+                return 0;
+            }
+        }
+        /// <summary>
+        /// 安全な日付変換(日付化できない場合はnull)
+        /// </summary>
+        /// <param name="s">日付化する文字列</param>
+        /// <returns></returns>
+        private object ToDate(string s)
+        {
+            try
+            {
+                return DateTime.Parse(s);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+        /// <summary>
+        /// 閉じ(読み)
+        /// </summary>
+        /// <returns></returns>
+        public void CloseR()
+        {
+            sRead.Close();
+        }
+        /// <summary>
+        /// 開き(洗替)
+        /// </summary>
+        /// <param name="fpath"></param>
+        /// <returns></returns>
+        public bool OpenW(string fpath)
+        {
+            bool brc = true;
+            try
+            {
+                sWrite = new StreamWriter(fpath, false, Encoding.GetEncoding("Shift-JIS"));
+                p_fpath = fpath;
+                p_fdir = Path.GetDirectoryName(p_fpath);
+            }
+            catch (Exception p)
+            {
+                p_estr = p.ToString();
+                brc = false;
+            }
+            return brc;
+        }
+        //1行単位で書くバージョン
+        public bool WriteOne(bool bBuy)
+        {
+            string sOut = "";
+            string sKome = "";
+            int i = 0;
+            int jMax;
+
+            //買物リストの場合は項目数が1つ多い
+            if(bBuy == true)
+            {
+                jMax = CLM_NUM - 2;
+            }
+            else
+            {
+                jMax = CLM_NUM - 3;
+            }
+
+            sOut = "";
+            for (i = 0; i < jMax; i++)
+            {
+                switch (i)
+                {
+                    case 0: if(bBuy == true){ sKome = ((DateTime)(p_buyDate)).ToShortDateString(); } else { sKome = p_id.ToString(); }  break;	//購入日 or ID
+                    case 1: if(bBuy == true){ sKome = p_goods; } else { sKome = p_goods; }  break;	//品目
+                    case 2: if (bBuy == true) { sKome = (p_price2 == null)? "":p_price2.ToString(); } else { sKome = p_num.ToString(); }  break;	//購入価格 or 数量
+                    case 3: if(bBuy == true){ sKome = p_price.ToString(); } else { sKome = p_unit; }  break; //単価 or 単位
+                    case 4: if(bBuy == true){ sKome = p_num.ToString(); } else { sKome = p_price.ToString(); }  break;	//数量 or 価格
+                    case 5: if(bBuy == true){ sKome = p_unit; } else { sKome = p_memo; }  break;	//単位 or メモ
+                    case 6: sKome = p_memo; break;	//メモ
+                    default: sKome = ""; break;
+                }
+
+                //最初の利用でなければカンマ挿入
+                if (sOut.Length > 0) { sOut += ","; }
+
+                //PCE側の問題で 「 が出力できないので "" に変換
+                sKome = sKome.Replace("\"", "\"\"");
+
+                //項目の前後に「"」付与
+                sOut += "\"" + sKome + "\"";
+            }
+
+            try
+            {
+                sWrite.WriteLine(sOut);
+                return true;
+            }
+            catch (InvalidCastException p)
+            {
+                p_estr = p.ToString();
+                return false;
+            }
+        }
+
+        //CRLF出力
+        public bool WriteCRLF()
+        {
+            try
+            {
+                sWrite.WriteLine("");
+                return true;
+            }
+            catch (InvalidCastException p)
+            {
+                p_estr = p.ToString();
+                return false;
+            }
+        }
+        /// <summary>
+        /// 閉じ(洗替)
+        /// </summary>
+        /// <returns></returns>
+        public void CloseW()
+        {
+            sWrite.Close();
+        }
+
+        /// <summary>
+        /// ファイルパスプロパティ
+        /// </summary>
+        public string fpath
+        {
+            get { return p_fpath; }
+            set
+            {
+                p_fpath = value;
+                p_fdir = Path.GetDirectoryName(p_fpath);
+            }
+        }
+        /// <summary>
+        /// ファイルディレクトリプロパティ(読み取りのみ)
+        /// </summary>
+        public string fdir
+        {
+            get { return p_fdir; }
+        }
+        /// <summary>
+        /// エラーストリングプロパティ
+        /// </summary>
+        public string estr
+        {
+            get { return p_estr; }
+            set { p_estr = value; }
+        }
+
+        /// <summary>
+        /// 読み出したIDプロパティ
+        /// </summary>
+        public int id
+        {
+            get { return p_id; }
+            set { p_id = value; }
+        }
+        /// <summary>
+        /// 読み出した商品名プロパティ
+        /// </summary>
+        public string goods
+        {
+            get { return p_goods; }
+            set { p_goods = value; }
+        }
+        /// <summary>
+        /// 読み出した金額プロパティ
+        /// </summary>
+        public int price
+        {
+            get { return p_price; }
+            set { p_price = value; }
+        }
+        /// <summary>
+        /// 読み出した数量プロパティ
+        /// </summary>
+        public int num
+        {
+            get { return p_num; }
+            set { p_num = value; }
+        }
+        /// <summary>
+        /// 読み出した単位プロパティ
+        /// </summary>
+        public string unit
+        {
+            get { return p_unit; }
+            set { p_unit = value; }
+        }
+        /// <summary>
+        /// 読み出したメモプロパティ
+        /// </summary>
+        public string memo
+        {
+            get { return p_memo; }
+            set { p_memo = value; }
+        }
+        /// <summary>
+        /// 読み出した購入日プロパティ
+        /// </summary>
+        public object buyDate
+        {
+            get { return p_buyDate; }
+            set { p_buyDate = value; }
+        }
+        /// <summary>
+        /// 読み出した購入金額プロパティ
+        /// </summary>
+        public object price2
+        {
+            get { return p_price2; }
+            set { p_price2 = value; }
+        }
+
+    }
+}
