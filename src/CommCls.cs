@@ -249,7 +249,7 @@ namespace shpgmemo
             string path =
                 Assembly.GetExecutingAssembly().Location;
             int posSlash = 1;
-            while (path.Substring(path.Length - posSlash, 1) != "\\")
+            while (path.Substring(path.Length - posSlash, 1) != Path.DirectorySeparatorChar.ToString())
             {
                 posSlash++;
             }
@@ -936,7 +936,7 @@ namespace shpgmemo
             // 前のデータが残らないように
             sqlCmd.Parameters.Clear();
 
-            strSQL = "delete " + p_strTbName + " ";
+            strSQL = "delete from " + p_strTbName + " ";
 
             while (enu.MoveNext())
             {

@@ -37,7 +37,6 @@ namespace shpgmemo
             src = src.Replace(">", "&gt;");
             src = src.Replace("'", "&apos;");
             src = src.Replace("\"", "&quot;");
-            src = src.Replace("&", "&amp;");
             src = src.Replace("\n", "<br/>");
             return src;
         }

@@ -173,6 +173,45 @@ namespace shpgmemo
             }
         }
 
+        //1行単位で読むバージョン(WriteOneと同じ並び、もう行が無ければfalse)
+        public bool ReadOne(bool bBuy)
+        {
+            string sIn = sRead.ReadLine();
+            string[] sKome = new string[CLM_NUM];
+            int i = 0;
+            bool bQuote = false;
+
+            //空行(WriteCRLF)かファイルの終わり
+            if (string.IsNullOrEmpty(sIn)) { return false; }
+
+            //「"」で囲まれた項目をカンマで分ける(「""」は「"」)
+            for (int k = 0; k < sIn.Length; k++)
+            {
+                char c = sIn[k];
+                if (c == '"' && bQuote && k + 1 < sIn.Length && sIn[k + 1] == '"') { sKome[i] += c; k++; }
+                else if (c == '"') { bQuote = !bQuote; }
+                else if (c == ',' && !bQuote) { i++; }
+                else { sKome[i] += c; }
+            }
+
+            for (i = 0; i < CLM_NUM; i++)
+            {
+                string s = sKome[i] ?? "";
+                switch (i)
+                {
+                    case 0: if(bBuy == true){ p_buyDate = ToDate(s); } else { p_id = ToInt(s); }  break;	//購入日 or ID
+                    case 1: p_goods = s; break;	//品目
+                    case 2: if (bBuy == true) { p_price2 = (s.Length == 0)? null:(object)ToInt(s); } else { p_num = ToInt(s); }  break;	//購入価格 or 数量
+                    case 3: if(bBuy == true){ p_price = ToInt(s); } else { p_unit = s; }  break; //単価 or 単位
+                    case 4: if(bBuy == true){ p_num = ToInt(s); } else { p_price = ToInt(s); }  break;	//数量 or 価格
+                    case 5: if(bBuy == true){ p_unit = s; } else { p_memo = s; }  break;	//単位 or メモ
+                    case 6: if(bBuy == true){ p_memo = s; }  break;	//メモ
+                    default: break;
+                }
+            }
+            return true;
+        }
+
         //CRLF出力
         public bool WriteCRLF()
         {

@@ -763,7 +763,7 @@ namespace shpgmemo
     private void btnUpdate_Click(object sender, System.EventArgs e)
     {
       if (chkParam()) {
-        if (dgList.CurrentRowIndex >= 0) {
+        if (dgList.CurrentRowIndex >= 0 && dgList.CurrentRowIndex < dvList.Count) {
           DataRowView drv = dvList[dgList.CurrentRowIndex];
           setDRV(drv);
         }
@@ -777,7 +777,7 @@ namespace shpgmemo
     private void btnDelete_Click(object sender, System.EventArgs e)
     {
       msgClr();
-      if (dgList.CurrentRowIndex >= 0) {
+      if (dgList.CurrentRowIndex >= 0 && dgList.CurrentRowIndex < dvList.Count) {
         dvList.Delete(dgList.CurrentRowIndex);
       }
       else {
