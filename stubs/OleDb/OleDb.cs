@@ -14,7 +14,7 @@ namespace System.Data.OleDb
     /// <summary>
     /// パラメータの型
     /// </summary>
-    public enum OleDbType { VarWChar, Integer, DBDate }
+    public enum OleDbType { VarWChar, DBDate }
 
     /// <summary>
     /// データベースのエラー（SQLite のメッセージとコード）

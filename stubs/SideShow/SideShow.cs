@@ -57,7 +57,6 @@ namespace Microsoft.SideShow.SimpleContentFormat
     /// </summary>
     public class ScfSideShowGadget
     {
-        private Guid p_id;
         private Dictionary<int, string> p_pages = new Dictionary<int, string>();
         private Dictionary<int, Image> p_images = new Dictionary<int, Image>();
         private string p_glance = "";
@@ -67,7 +66,6 @@ namespace Microsoft.SideShow.SimpleContentFormat
 
         public ScfSideShowGadget(Guid id)
         {
-            p_id = id;
         }
 
         public int GetDeviceCount()
