@@ -103,6 +103,39 @@ namespace shpgmemo.Tests
         }
 
         [Fact]
+        public void PickAndDeleteAfterFirstAddToEmptyList()
+        {
+            dsList ds = new dsList();
+            ds.Tables["MGOODS"].Rows.Add("牛乳", 1);
+            ds.Tables["MGOODS"].Rows.Add("パン", 2);
+            frmPeriod f = Open(ds, Helper.NewDb());
+
+            // 空の一覧に毎週月曜の牛乳、続けて毎月5日のパンを追加
+            Ctl<RadioButton>(f, "rbWeek").Checked = true;
+            Ctl<CheckBox>(f, "ckMon").Checked = true;
+            Click(f, "btnInsert");
+            Ctl<ComboBox>(f, "cmbItem").SelectedIndex = 1;
+            Ctl<RadioButton>(f, "rbMonth").Checked = true;
+            Ctl<ComboBox>(f, "cmbMDay").SelectedIndex = 4;
+            Click(f, "btnInsert");
+
+            // 1行目を選んで戻し、2行目を選ぶと編集欄に読み込まれる
+            DataGrid dg = Ctl<DataGrid>(f, "dgList");
+            dg.CurrentRowIndex = 0;
+            Assert.True(Ctl<RadioButton>(f, "rbWeek").Checked);
+            dg.CurrentRowIndex = 1;
+            Assert.Equal(1, dg.CurrentRowIndex);
+            Assert.Equal("パン", Ctl<ComboBox>(f, "cmbItem").SelectedValue);
+            Assert.True(Ctl<RadioButton>(f, "rbMonth").Checked);
+
+            // 削除されるのは選んだ2行目
+            Click(f, "btnDelete");
+            Assert.Equal(1, ds.MPERIOD.Rows.Count);
+            Assert.Equal("牛乳", ds.MPERIOD.Rows[0]["CGOODS"]);
+            f.Close();
+        }
+
+        [Fact]
         public void StartEditAndWriteBack()
         {
             CommCls cCom = Helper.NewDb();

@@ -751,7 +751,15 @@ namespace shpgmemo
     private void btnInsert_Click(object sender, System.EventArgs e)
     {
       if (chkParam()) {
+        // 空の一覧に追加すると Mono の DataGrid が行の選択を受け付けなくなるため、追加の間は外す
+        bool bEmpty = (dvList.Count == 0);
+        if (bEmpty) {
+          dgList.DataSource = null;
+        }
         DataRowView drv = dvList.AddNew();
+        if (bEmpty) {
+          dgList.DataSource = dvList;
+        }
         drv["NSORT"] = cCom.getNextNum(dsList1.MPERIOD);
         drv["DLAST"] = System.DateTime.Now.Date;
         setDRV(drv);
