@@ -535,7 +535,7 @@ namespace shpgmemo
                 catch (OleDbException exSql)
                 {
                     p_strSysErr = exSql.Message;
-                    p_intErrNo = exSql.ErrorCode;
+                    p_intErrNo = ToInt(exSql.Errors[0].SQLState);
                     p_strErr = setUserErrStr(p_intErrNo);
                 }
             }
@@ -594,7 +594,7 @@ namespace shpgmemo
                 catch (OleDbException exSql)
                 {
                     p_strSysErr = exSql.Message;
-                    retErr = p_intErrNo = exSql.ErrorCode;
+                    retErr = p_intErrNo = ToInt(exSql.Errors[0].SQLState);
                     p_strErr = setUserErrStr(p_intErrNo);
                 }
             }
@@ -631,7 +631,7 @@ namespace shpgmemo
                 catch (OleDbException exSql)
                 {
                     p_strSysErr = exSql.Message;
-                    retErr = p_intErrNo = exSql.ErrorCode;
+                    retErr = p_intErrNo = ToInt(exSql.Errors[0].SQLState);
                     p_strErr = setUserErrStr(retErr);
                     trn.Rollback();
                 }
@@ -738,7 +738,7 @@ namespace shpgmemo
             }
             catch (OleDbException exSql)
             {
-                retErr = p_intErrNo = exSql.ErrorCode;
+                retErr = p_intErrNo = ToInt(exSql.Errors[0].SQLState);
                 p_strSysErr = exSql.Message;
                 setUserErrStr(retErr);
             }
@@ -762,7 +762,7 @@ namespace shpgmemo
             catch (OleDbException exSql)
             {
                 p_strSysErr = exSql.Message;
-                p_intErrNo = exSql.ErrorCode;
+                p_intErrNo = ToInt(exSql.Errors[0].SQLState);
                 p_strErr = setUserErrStr(p_intErrNo);
             }
 
@@ -786,7 +786,7 @@ namespace shpgmemo
                 catch (OleDbException exSql)
                 {
                     p_strSysErr = exSql.Message;
-                    retErr = p_intErrNo = exSql.ErrorCode;
+                    retErr = p_intErrNo = ToInt(exSql.Errors[0].SQLState);
                     p_strErr = setUserErrStr(retErr);
                 }
             }
@@ -882,7 +882,7 @@ namespace shpgmemo
             }
             catch (OleDbException exSql)
             {
-                retErr = p_intErrNo = exSql.ErrorCode;
+                retErr = p_intErrNo = ToInt(exSql.Errors[0].SQLState);
                 p_strSysErr = exSql.Message;
                 setUserErrStr(retErr);
             }
@@ -912,7 +912,7 @@ namespace shpgmemo
                 catch (OleDbException exSql)
                 {
                     p_strSysErr = exSql.Message;
-                    retErr = p_intErrNo = exSql.ErrorCode;
+                    retErr = p_intErrNo = ToInt(exSql.Errors[0].SQLState);
                     p_strErr = setUserErrStr(retErr);
                 }
             }
@@ -993,7 +993,7 @@ namespace shpgmemo
             }
             catch (OleDbException exSql)
             {
-                retErr = p_intErrNo = exSql.ErrorCode;
+                retErr = p_intErrNo = ToInt(exSql.Errors[0].SQLState);
                 p_strSysErr = exSql.Message;
                 setUserErrStr(retErr);
             }
@@ -1092,7 +1092,7 @@ namespace shpgmemo
         {
             switch (errNo)
             {
-                case 2627:
+                case 3022:
                     p_strErr = "既に登録されています。";
                     p_intErrKind = CommCls.EK_DUP;
                     break;

@@ -109,7 +109,7 @@ namespace shpgmemo
             {
                 retStr = retStr + " imgid=\"" + imgid.ToString() + "\"";
             }
-            retStr = retStr + ">" + txt + "</item>";
+            retStr = retStr + ">" + replaceXML(txt) + "</item>";
             return retStr;
         }
 

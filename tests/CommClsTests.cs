@@ -63,6 +63,15 @@ namespace shpgmemo.Tests
             Assert.NotEqual(0, cCom.InsItem());
             Assert.StartsWith("予期せぬエラーです。", cCom.strErr);
 
+            cCom = Helper.NewDb();
+            cCom.initItem();
+            cCom.setItem("CGOODS", "牛乳");
+            cCom.strTbName = "MGOODS";
+            Assert.Equal(0, cCom.InsItem());
+            Assert.NotEqual(0, cCom.InsItem());
+            Assert.Equal("既に登録されています。", cCom.strErr);
+            Assert.Equal(CommCls.EK_DUP, cCom.intErrKind);
+
             cCom.ConnStr = "";
             Assert.False(cCom.SelectSQL("select * from TLIST", new DataTable()));
             Assert.Equal("接続文字列が指定されていません。", cCom.strErr);

@@ -63,6 +63,17 @@ namespace shpgmemo.Tests
             Assert.Equal("M", csv.memo);
             Assert.False(csv.ReadOne(false));
             csv.CloseR();
+
+            // 購入日の無い行は空の項目で書き、読むと null
+            Assert.True(csv.OpenW(path));
+            csv.buyDate = null;
+            Assert.True(csv.WriteOne(true));
+            csv.CloseW();
+            Assert.True(csv.OpenR(path));
+            Assert.True(csv.ReadOne(true));
+            Assert.Null(csv.buyDate);
+            Assert.Equal("卵", csv.goods);
+            csv.CloseR();
         }
 
         [Fact]

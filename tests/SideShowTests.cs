@@ -19,7 +19,7 @@ namespace shpgmemo.Tests
             DataTable tb = new dsList().Tables["TLIST"];
             tb.Rows.Add(1, "牛乳", 200, 1, "本", "卵&牛乳", null);
             tb.Rows.Add(2, "卵", 300, 10, "個", "", new DateTime(2026, 12, 1));
-            tb.Rows.Add(3, "パン", 150, 1, "斤", "a<b\r\n2枚", null);
+            tb.Rows.Add(3, "パン&ジャム", 150, 1, "<斤>", "a<b\r\n2枚", null);
             cSS = new clsSS(new DataView(tb));
             gadget = Helper.Field<ScfSideShowGadget>(cSS, "gadget");
             cSS.AddInit();
@@ -43,6 +43,9 @@ namespace shpgmemo.Tests
             Assert.Contains("title=\"" + clsSCF.replaceXML(Title(300, 650)) + "\"", gadget.Pages[17]);
             Assert.Contains("<txt>卵&amp;牛乳</txt>", gadget.Pages[17]);
             Assert.Contains("<txt>a&lt;b<br/>2枚</txt>", gadget.Pages[19]);
+            Assert.Contains("<item target=\"19\" imgid=\"3\">パン&amp;ジャム</item>", menu);
+            Assert.Contains("<em>パン&amp;ジャム</em>", gadget.Pages[19]);
+            Assert.Contains("1&lt;斤&gt;", gadget.Pages[19]);
             Assert.Contains("<em>購入済み</em>状態にします。", gadget.Pages[4194305]);
             Assert.Contains("<em>未購入</em>状態に戻します。", gadget.Pages[4194306]);
         }
@@ -83,6 +86,13 @@ namespace shpgmemo.Tests
             Assert.Equal(18, gadget.Press(17, DeviceButton.Right));
             Assert.Contains("<em>卵</em>", gadget.Pages[18]);
             Assert.True(gadget.Pages.ContainsKey(4194306));
+
+            // 品目に無いページ（NIDが1でない品目でのメニュー）
+            DataTable tb = new dsList().Tables["TLIST"];
+            tb.Rows.Add(5, "牛乳", 200, 1, "本", "", null);
+            clsSS cSS2 = new clsSS(new DataView(tb));
+            cSS2.AddOne(0);
+            Assert.Equal(clsSCF.MENU_ID, Helper.Field<ScfSideShowGadget>(cSS2, "gadget").Press(21, DeviceButton.Back));
         }
     }
 }

@@ -141,7 +141,7 @@ namespace shpgmemo
             {
                 switch (i)
                 {
-                    case 0: if(bBuy == true){ sKome = ((DateTime)(p_buyDate)).ToShortDateString(); } else { sKome = p_id.ToString(); }  break;	//購入日 or ID
+                    case 0: if(bBuy == true){ sKome = (p_buyDate == null)? "":((DateTime)(p_buyDate)).ToShortDateString(); } else { sKome = p_id.ToString(); }  break;	//購入日 or ID
                     case 1: if(bBuy == true){ sKome = p_goods; } else { sKome = p_goods; }  break;	//品目
                     case 2: if (bBuy == true) { sKome = (p_price2 == null)? "":p_price2.ToString(); } else { sKome = p_num.ToString(); }  break;	//購入価格 or 数量
                     case 3: if(bBuy == true){ sKome = p_price.ToString(); } else { sKome = p_unit; }  break; //単価 or 単位

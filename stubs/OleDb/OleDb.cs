@@ -17,13 +17,24 @@ namespace System.Data.OleDb
     public enum OleDbType { VarWChar, DBDate }
 
     /// <summary>
+    /// プロバイダのエラー（SQLState は Jet と同じくエラー番号の文字列）
+    /// </summary>
+    public sealed class OleDbError
+    {
+        public string SQLState { get; internal set; }
+    }
+
+    /// <summary>
     /// データベースのエラー（SQLite のメッセージとコード）
     /// </summary>
     public sealed class OleDbException : System.Runtime.InteropServices.ExternalException
     {
-        public OleDbException(string message, int errorCode) : base(message, errorCode)
+        public OleDbException(string message, int errorCode, string sqlState) : base(message, errorCode)
         {
+            Errors = new OleDbError[] { new OleDbError { SQLState = sqlState } };
         }
+
+        public OleDbError[] Errors { get; private set; }
 
         /// <summary>
         /// SQLite のエラーを OleDbException にして投げ直す
@@ -36,7 +47,9 @@ namespace System.Data.OleDb
             }
             catch (SqliteException ex)
             {
-                throw new OleDbException(ex.Message, (int)ex.ErrorCode);
+                // 一意キーの重複は Jet の 3022、それ以外は SQLite のコードをエラー番号にする
+                bool blDup = (ex.ErrorCode == SQLiteErrorCode.Constraint && ex.Message.Contains("UNIQUE"));
+                throw new OleDbException(ex.Message, (int)ex.ErrorCode, blDup ? "3022" : ((int)ex.ErrorCode).ToString());
             }
         }
     }

@@ -71,9 +71,9 @@ namespace shpgmemo
             // タイトル
             str = cSCF.mkHead(title, 0);
             // 品目名称
-            str += "<txt><em>" + p_goods + "</em></txt>";
+            str += "<txt><em>" + clsSCF.replaceXML(p_goods) + "</em></txt>";
             // 数量と見込み金額
-            str += "<txt><em>数量:</em> " + p_num.ToString() + p_unit.ToString() + " <em>予算:</em> " + p_price.ToString("C") + "</txt>";
+            str += "<txt><em>数量:</em> " + p_num.ToString() + clsSCF.replaceXML(p_unit) + " <em>予算:</em> " + p_price.ToString("C") + "</txt>";
             // 購入済み
             if (p_buyDate != null)
             {

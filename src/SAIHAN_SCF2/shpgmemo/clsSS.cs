@@ -108,7 +108,11 @@ namespace shpgmemo
         void gadget_ContentMissing(object sender, ContentMissingEventArgs e)
         {
             int idx = searchItem(CIDtoNID(e.ContentId));
-            AddOne(idx);
+            // 品目に無いページ（メニュー等）は登録しない
+            if (idx < p_items.Length)
+            {
+                AddOne(idx);
+            }
         }
 
         //SideShowによるページ表示操作時
