@@ -5,8 +5,8 @@ namespace shpgmemo
     class clsSCF
     {
         public const int MENU_ID = 1;
-        public const int CNT_ID_CLOGS = 16;
-        public const int DLG_ID_CLOGS = 4194304;
+        public const int CNT_ID_OFFSET = 16;
+        public const int DLG_ID_OFFSET = 4194304;
 
         public const int TYP_CONT = 0;
         public const int TYP_DLG = 1;
@@ -50,7 +50,7 @@ namespace shpgmemo
             {
                 case TYP_DLG:
                     typeName = "dialog";
-                    retID = p_id + DLG_ID_CLOGS;      // ダイアログ指定
+                    retID = p_id + DLG_ID_OFFSET;      // ダイアログ指定
                     break;
                 case TYP_MENU:
                     typeName = "menu";
@@ -58,7 +58,7 @@ namespace shpgmemo
                     break;
                 default:
                     typeName = "content";
-                    retID = p_id + CNT_ID_CLOGS;      // コンテンツ指定
+                    retID = p_id + CNT_ID_OFFSET;      // コンテンツ指定
                     break;
             }
             p_sname = typeName;
