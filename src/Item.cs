@@ -52,13 +52,13 @@ namespace shpgmemo
             p_estr = "";
 
             p_content = 
-                cSCF.mkHead("エラー", 0)
+                cSCF.mkHead("エラー", clsSCF.TYP_CONT)
                 + "<txt rgb=\"FF0000\">コンテンツ未作成</txt>"
-                + cSCF.mkTail(0);
+                + cSCF.mkTail(clsSCF.TYP_CONT);
             p_dlg = 
-                cSCF.mkHead("エラー",1)
+                cSCF.mkHead("エラー",clsSCF.TYP_DLG)
                 + "<txt rgb=\"FF0000\">コンテンツ未作成</txt>"
-                + cSCF.mkTail(1);
+                + cSCF.mkTail(clsSCF.TYP_DLG);
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace shpgmemo
             string str = "";
 
             // タイトル
-            str = cSCF.mkHead(title, 0);
+            str = cSCF.mkHead(title, clsSCF.TYP_CONT);
             // 品目名称
             str += "<txt><em>" + clsSCF.replaceXML(p_goods) + "</em></txt>";
             // 数量と見込み金額
@@ -88,12 +88,12 @@ namespace shpgmemo
                 str += "<txt>" + clsSCF.replaceXML(p_memo) + "</txt>"; ;
             }
             // メニュー
-            str += cSCF.mkBtn("left", p_id_pre + 16, null);
-            str += cSCF.mkBtn("enter", p_id + 4194304, null);
-            str += cSCF.mkBtn("right", p_id_nxt + 16, null);
-            str += cSCF.mkBtn("back", 1, null);
+            str += cSCF.mkBtn("left", p_id_pre + clsSCF.CNT_ID_OFFSET, null);
+            str += cSCF.mkBtn("enter", p_id + clsSCF.DLG_ID_OFFSET, null);
+            str += cSCF.mkBtn("right", p_id_nxt + clsSCF.CNT_ID_OFFSET, null);
+            str += cSCF.mkBtn("back", clsSCF.MENU_ID, null);
             // 終了
-            str += cSCF.mkTail(0);
+            str += cSCF.mkTail(clsSCF.TYP_CONT);
             p_content = str;
         }
 
@@ -104,7 +104,7 @@ namespace shpgmemo
         {
             string str = "";
             // タイトル：商品名
-            str = cSCF.mkHead(p_goods, 1);
+            str = cSCF.mkHead(p_goods, clsSCF.TYP_DLG);
             // 質問
             str += "<txt>この項目を";
             if (p_buyDate != null)
@@ -118,11 +118,11 @@ namespace shpgmemo
             str += "</txt>";
             str += "<txt>よろしいですか？</txt>";
             // メニュー
-            str += cSCF.mkBtn("enter", p_id + 16, "はい");
-            str += cSCF.mkBtn("back", p_id + 16, "いいえ");
+            str += cSCF.mkBtn("enter", p_id + clsSCF.CNT_ID_OFFSET, "はい");
+            str += cSCF.mkBtn("back", p_id + clsSCF.CNT_ID_OFFSET, "いいえ");
 
             //終了
-            str += cSCF.mkTail(1);
+            str += cSCF.mkTail(clsSCF.TYP_DLG);
             p_dlg = str;
         }
 

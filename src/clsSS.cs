@@ -70,15 +70,15 @@ namespace shpgmemo
         {
             int nid;
 
-            if (content_id >= 4194304)
+            if (content_id >= clsSCF.DLG_ID_OFFSET)
             {
-                nid = content_id - 4194304;
+                nid = content_id - clsSCF.DLG_ID_OFFSET;
             }
             else
             {
-                if (content_id >= 16)
+                if (content_id >= clsSCF.CNT_ID_OFFSET)
                 {
-                    nid = content_id - 16;
+                    nid = content_id - clsSCF.CNT_ID_OFFSET;
                 }
                 else
                 {
@@ -120,7 +120,7 @@ namespace shpgmemo
         {
             if (e.Button == Microsoft.SideShow.DeviceButton.Enter)
             {
-                if (e.PreviousPage >= 4194304)
+                if (e.PreviousPage >= clsSCF.DLG_ID_OFFSET)
                 {
                     int id = CIDtoNID(e.PreviousPage);
                     int searched_index = searchItem(id);
@@ -189,7 +189,7 @@ namespace shpgmemo
         public string mkMenu()
         {
             string str = "";
-            str = cSCF.mkHead("SideShowで買い物メモ", 2);
+            str = cSCF.mkHead("SideShowで買い物メモ", clsSCF.TYP_MENU);
         
             for (int i = 0; i < p_items.Length; i++)
             {
@@ -200,10 +200,10 @@ namespace shpgmemo
                 {
                     img_id = IMG_ID_YES;
                 }
-                str += cSCF.mkItem(item.id + 16, item.goods, img_id);
+                str += cSCF.mkItem(item.id + clsSCF.CNT_ID_OFFSET, item.goods, img_id);
             }
 
-            str += cSCF.mkTail(2);
+            str += cSCF.mkTail(clsSCF.TYP_MENU);
             p_menu = str;
             return str;
         }
