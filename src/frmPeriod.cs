@@ -600,7 +600,7 @@ namespace shpgmemo
           try {
 				    cmbItem.SelectedValue = drv["CGOODS"].ToString();
             switch (CommCls.ToInt(drv["NTYPE"])) {
-              case 1:	// 週
+              case CommCls.TYP_WEEK:	// 週
                 grpWeek.Enabled = rbWeek.Checked = true;
                 grpMonth.Enabled = grpYear.Enabled = false;
 
@@ -608,15 +608,15 @@ namespace shpgmemo
                   ckThu.Checked = ckFri.Checked = ckSat.Checked = false;
                 int wf;
                 wf = CommCls.ToInt(drv["NWEEK"]);
-                ckSun.Checked = CommCls.andB(wf,1);
-                ckMon.Checked = CommCls.andB(wf,2);
-                ckTue.Checked = CommCls.andB(wf,4);
-                ckWed.Checked = CommCls.andB(wf,8);
-                ckThu.Checked = CommCls.andB(wf,16);
-                ckFri.Checked = CommCls.andB(wf,32);
-                ckSat.Checked = CommCls.andB(wf,64);
+                ckSun.Checked = CommCls.andB(wf,CommCls.W_SUN);
+                ckMon.Checked = CommCls.andB(wf,CommCls.W_MON);
+                ckTue.Checked = CommCls.andB(wf,CommCls.W_TUE);
+                ckWed.Checked = CommCls.andB(wf,CommCls.W_WED);
+                ckThu.Checked = CommCls.andB(wf,CommCls.W_THU);
+                ckFri.Checked = CommCls.andB(wf,CommCls.W_FRI);
+                ckSat.Checked = CommCls.andB(wf,CommCls.W_SAT);
                 break;
-              case 2:	// 月
+              case CommCls.TYP_MONTH:	// 月
                 grpMonth.Enabled = rbMonth.Checked = true;
                 grpWeek.Enabled = grpYear.Enabled = false;
                 cmbMDay.SelectedIndex = CommCls.ToInt(drv["NDAY"])-1;
@@ -649,28 +649,28 @@ namespace shpgmemo
     private int getWeekFlg()
     {
       int ret = 0;
-      ret += iftrue(ckSun.Checked,1);
-      ret += iftrue(ckMon.Checked,2);
-      ret += iftrue(ckTue.Checked,4);
-      ret += iftrue(ckWed.Checked,8);
-      ret += iftrue(ckThu.Checked,16);
-      ret += iftrue(ckFri.Checked,32);
-      ret += iftrue(ckSat.Checked,64);
+      ret += iftrue(ckSun.Checked,CommCls.W_SUN);
+      ret += iftrue(ckMon.Checked,CommCls.W_MON);
+      ret += iftrue(ckTue.Checked,CommCls.W_TUE);
+      ret += iftrue(ckWed.Checked,CommCls.W_WED);
+      ret += iftrue(ckThu.Checked,CommCls.W_THU);
+      ret += iftrue(ckFri.Checked,CommCls.W_FRI);
+      ret += iftrue(ckSat.Checked,CommCls.W_SAT);
       return ret;
     }
     private void setDRV(DataRowView r)
     {
       r["CGOODS"] = cmbItem.SelectedValue;
       if (rbWeek.Checked) {
-        r["NTYPE"] = 1;
+        r["NTYPE"] = CommCls.TYP_WEEK;
         r["NWEEK"] = getWeekFlg();
       }
       else if (rbMonth.Checked) {
-        r["NTYPE"] = 2;
+        r["NTYPE"] = CommCls.TYP_MONTH;
         r["NDAY"] = cmbMDay.SelectedIndex + 1;
       }
       else {
-        r["NTYPE"] = 3;
+        r["NTYPE"] = CommCls.TYP_YEAR;
         r["NMONTH"] = cmbYMonth.SelectedIndex + 1;
         r["NDAY"] = cmbYDay.SelectedIndex + 1;
       }
