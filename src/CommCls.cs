@@ -419,22 +419,22 @@ namespace shpgmemo
         /// <returns>変換後の文字データ</returns>
         public String ToStr(int intData, int typ)
         {
-            string seiTest = "G";
+            string strFormat = "G";
 
             switch (typ)
             {
                 case CNV_INT_C:
-                    seiTest = "#,##0";
+                    strFormat = "#,##0";
                     break;
                 case CNV_INT_M:
-                    seiTest = "#,##0";
+                    strFormat = "#,##0";
                     break;
                 default:
-                    seiTest = "G";
+                    strFormat = "G";
                     break;
             }
 
-            return intData.ToString(seiTest);
+            return intData.ToString(strFormat);
         }
 
         public static int ToInt(string strData)
@@ -654,7 +654,7 @@ namespace shpgmemo
         {
             IDictionaryEnumerator enu = p_Items.GetEnumerator();
             string strSQL,strValues="",strInsC="",strInsV="",strKey;
-            bool fundeli = true;
+            bool blFirst = true;
 
             int retErr = 0;
 
@@ -669,9 +669,9 @@ namespace shpgmemo
             {
                 strInsC = enu.Key.ToString();
                 strInsC.ToUpper();
-                if (fundeli)
+                if (blFirst)
                 {
-                    fundeli = false;
+                    blFirst = false;
                 }
                 else
                 {
@@ -804,7 +804,7 @@ namespace shpgmemo
             IDictionaryEnumerator enu = p_Items.GetEnumerator();
             string strSQL, strValues="", strUpC="", strUpV="",strKey;
 
-            bool fundeli = true;
+            bool blFirst = true;
 
             int retErr = 0;
 
@@ -819,9 +819,9 @@ namespace shpgmemo
             {
                 strUpC = enu.Key.ToString();
                 strUpC.ToUpper();
-                if (fundeli)
+                if (blFirst)
                 {
-                    fundeli = false;
+                    blFirst = false;
                 }
                 else
                 {

@@ -122,7 +122,7 @@ namespace shpgmemo
         public bool WriteOne(bool bBuy)
         {
             string sOut = "";
-            string sKome = "";
+            string sClm = "";
             int i = 0;
             int jMax;
 
@@ -141,24 +141,24 @@ namespace shpgmemo
             {
                 switch (i)
                 {
-                    case 0: if(bBuy == true){ sKome = (p_buyDate == null)? "":((DateTime)(p_buyDate)).ToShortDateString(); } else { sKome = p_id.ToString(); }  break;	//購入日 or ID
-                    case 1: if(bBuy == true){ sKome = p_goods; } else { sKome = p_goods; }  break;	//品目
-                    case 2: if (bBuy == true) { sKome = (p_price2 == null)? "":p_price2.ToString(); } else { sKome = p_num.ToString(); }  break;	//購入価格 or 数量
-                    case 3: if(bBuy == true){ sKome = p_price.ToString(); } else { sKome = p_unit; }  break; //単価 or 単位
-                    case 4: if(bBuy == true){ sKome = p_num.ToString(); } else { sKome = p_price.ToString(); }  break;	//数量 or 価格
-                    case 5: if(bBuy == true){ sKome = p_unit; } else { sKome = p_memo; }  break;	//単位 or メモ
-                    case 6: sKome = p_memo; break;	//メモ
-                    default: sKome = ""; break;
+                    case 0: if(bBuy == true){ sClm = (p_buyDate == null)? "":((DateTime)(p_buyDate)).ToShortDateString(); } else { sClm = p_id.ToString(); }  break;	//購入日 or ID
+                    case 1: if(bBuy == true){ sClm = p_goods; } else { sClm = p_goods; }  break;	//品目
+                    case 2: if (bBuy == true) { sClm = (p_price2 == null)? "":p_price2.ToString(); } else { sClm = p_num.ToString(); }  break;	//購入価格 or 数量
+                    case 3: if(bBuy == true){ sClm = p_price.ToString(); } else { sClm = p_unit; }  break; //単価 or 単位
+                    case 4: if(bBuy == true){ sClm = p_num.ToString(); } else { sClm = p_price.ToString(); }  break;	//数量 or 価格
+                    case 5: if(bBuy == true){ sClm = p_unit; } else { sClm = p_memo; }  break;	//単位 or メモ
+                    case 6: sClm = p_memo; break;	//メモ
+                    default: sClm = ""; break;
                 }
 
                 //最初の利用でなければカンマ挿入
                 if (sOut.Length > 0) { sOut += ","; }
 
                 //PCE側の問題で 「 が出力できないので "" に変換
-                sKome = sKome.Replace("\"", "\"\"");
+                sClm = sClm.Replace("\"", "\"\"");
 
                 //項目の前後に「"」付与
-                sOut += "\"" + sKome + "\"";
+                sOut += "\"" + sClm + "\"";
             }
 
             try
@@ -177,7 +177,7 @@ namespace shpgmemo
         public bool ReadOne(bool bBuy)
         {
             string sIn = sRead.ReadLine();
-            string[] sKome = new string[CLM_NUM];
+            string[] sClm = new string[CLM_NUM];
             int i = 0;
             bool bQuote = false;
 
@@ -188,15 +188,15 @@ namespace shpgmemo
             for (int k = 0; k < sIn.Length; k++)
             {
                 char c = sIn[k];
-                if (c == '"' && bQuote && k + 1 < sIn.Length && sIn[k + 1] == '"') { sKome[i] += c; k++; }
+                if (c == '"' && bQuote && k + 1 < sIn.Length && sIn[k + 1] == '"') { sClm[i] += c; k++; }
                 else if (c == '"') { bQuote = !bQuote; }
                 else if (c == ',' && !bQuote) { i++; }
-                else { sKome[i] += c; }
+                else { sClm[i] += c; }
             }
 
             for (i = 0; i < CLM_NUM; i++)
             {
-                string s = sKome[i] ?? "";
+                string s = sClm[i] ?? "";
                 switch (i)
                 {
                     case 0: if(bBuy == true){ p_buyDate = ToDate(s); } else { p_id = ToInt(s); }  break;	//購入日 or ID
