@@ -32,9 +32,7 @@ namespace shpgmemo
         /// <returns></returns>
         public int connect()
         {
-            int ecode;
-            ecode = ismInit();
-            return SetErrStr(ecode);
+            return SetErrStr(ismInit());
 
         }
 
@@ -46,9 +44,7 @@ namespace shpgmemo
         /// <returns></returns>
         public int put(string pcefname, string winfname)
         {
-            int ecode;
-            ecode = ismPFFSWrite(pcefname, winfname);
-            return SetErrStr(ecode);
+            return SetErrStr(ismPFFSWrite(pcefname, winfname));
         }
         /// <summary>
         /// Read PFFS
@@ -58,9 +54,7 @@ namespace shpgmemo
         /// <returns></returns>
         public int get(string pcefname, string winfname)
         {
-            int ecode;
-            ecode = ismPFFSRead(pcefname, winfname);
-            return SetErrStr(ecode);
+            return SetErrStr(ismPFFSRead(pcefname, winfname));
         }
 
         /// <summary>
@@ -69,9 +63,7 @@ namespace shpgmemo
         /// <returns></returns>
         public int disconnect()
         {
-            int ecode;
-            ecode = ismExit();
-            return SetErrStr(ecode);
+            return SetErrStr(ismExit());
 
         }
 
@@ -81,9 +73,7 @@ namespace shpgmemo
         /// <returns></returns>
         public int setTime(int year, int mon, int day, int hour, int min, int sec)
         {
-            int ecode;
-            ecode = ismRTCSet(year, mon, day, hour, min, sec);
-            return SetErrStr(ecode);
+            return SetErrStr(ismRTCSet(year, mon, day, hour, min, sec));
 
         }
 
